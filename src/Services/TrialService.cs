@@ -48,7 +48,7 @@ namespace CheckManagementPelviTor.Services
             // trial from today.
             if (DateTime.TryParseExact(
                 registryStorage.GetString(a.w.푶풉(), string.Empty),
-                a.w.푁(),
+                DateFormat,
                 CultureInfo.InvariantCulture,
                 DateTimeStyles.None,
                 out storedDate))
@@ -56,7 +56,7 @@ namespace CheckManagementPelviTor.Services
                 return storedDate.Date;
             }
 
-            registryStorage.SetString(a.w.푶풉(), today.ToString(a.w.푁()));
+            registryStorage.SetString(a.w.푶풉(), today.ToString(DateFormat));
             return today;
         }
     }

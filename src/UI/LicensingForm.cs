@@ -131,7 +131,7 @@ namespace CheckManagementPelviTor.UI
             _txtPurchaseDate.Text = state.CustomerInfo.PurchaseDate ?? string.Empty;
         }
 
-        private static Label AddReadOnlyRow(TableLayoutPanel table, string label, int row)
+        internal static Label AddReadOnlyRow(TableLayoutPanel table, string label, int row)
         {
             EnsureRow(table, row, 30);
             Label control = new Label { AutoSize = true, Anchor = AnchorStyles.Left };

@@ -185,7 +185,7 @@ namespace CheckManagementPelviTor.UI
             return button;
         }
 
-        private static DataGridView CreateGrid()
+        internal static DataGridView CreateGrid()
         {
             return new DataGridView
             {
@@ -257,8 +257,8 @@ namespace CheckManagementPelviTor.UI
             foreach (DataGridViewColumn column in _grid.Columns)
             {
                 column.Visible = column.DataPropertyName != nameof(CheckEntry.Id)
-                    && column.DataPropertyName != nameof(CheckEntry.CreatedAt)
-                    && column.DataPropertyName != nameof(CheckEntry.UpdatedAt)
+                    && column.DataPropertyName != nameof(CheckEntry.CreatedDate)
+                    && column.DataPropertyName != nameof(CheckEntry.ModifiedDate)
                     && column.DataPropertyName != nameof(CheckEntry.CheckingAccountId);
             }
             RefreshActionButtons();

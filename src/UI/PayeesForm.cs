@@ -41,7 +41,7 @@ public sealed class PayeesForm : Form
 
     private void BuildLayout()
     {
-        var split = new SplitContainer { Dock = DockStyle.Fill, SplitterDistance = 420 };
+        var split = new SplitContainer { Dock = DockStyle.Fill };
         _grid = new DataGridView
         {
             Dock = DockStyle.Fill,
@@ -76,6 +76,9 @@ public sealed class PayeesForm : Form
         split.Panel2.Controls.Add(editor);
         split.Panel2.Controls.Add(buttons);
         Controls.Add(split);
+        // Set once the split is docked: on its default 150-pixel width the distance would be
+        // clamped and then scaled with the form, squeezing the editor.
+        split.SplitterDistance = 420;
     }
 
     private void RefreshGrid()
@@ -141,7 +144,7 @@ public sealed class PayeesForm : Form
         ClearEditor();
     }
 
-    private static TextBox AddFormRow(TableLayoutPanel panel, string label, int row, bool multiline = false)
+    internal static TextBox AddFormRow(TableLayoutPanel panel, string label, int row, bool multiline = false)
     {
         // Row styles must exist for every index up to this row before a control can use it; any
         // gap rows take this call's height.
@@ -155,7 +158,7 @@ public sealed class PayeesForm : Form
         return input;
     }
 
-    private static Button CreateButton(string text, EventHandler click)
+    internal static Button CreateButton(string text, EventHandler click)
     {
         var button = new Button { Text = text, Width = 100, Height = 28 };
         button.Click += click;
