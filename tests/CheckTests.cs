@@ -130,16 +130,44 @@ namespace CheckManagementPelviTor.Tests
                 Field<TextBox>(form, "_routingNumberBox").Text = "021000021";
                 Field<NumericUpDown>(form, "_nextCheckNumberBox").Value = 500;
                 Click(form, "Save");
+                // A second account that sorts last stays in the editor after its Save.
+                Click(form, "New");
+                Field<TextBox>(form, "_accountNameBox").Text = "Payroll";
+                Click(form, "Save");
+                Field<TextBox>(form, "_bankNameBox").Text = "First Bank";
+                Click(form, "Save");
                 form.Close();
             }
 
-            CheckingAccount account = Assert.Single(LoadStorage().Accounts);
+            Assert.Equal("First Bank", LoadStorage().Accounts.Single(a => a.AccountName == "Payroll").BankName);
+            CheckingAccount account = LoadStorage().Accounts.Single(a => a.AccountName == "Operating");
             Assert.Equal("021000021", account.RoutingNumber);
             Assert.Equal(500, account.NextCheckNumber);
             using (var main = Program.CreateMainForm())
             {
                 Assert.Contains(Field<ComboBox>(main, "_cmbAccountFilter").Items.OfType<CheckingAccount>(), a => a.AccountName == "Operating");
             }
+        }
+
+        [Fact]
+        public void PayeesFormKeepsEditingTheSavedPayee()
+        {
+            Reset();
+            JsonStorageService storage = LoadStorage();
+            storage.Payees.Add(new Payee { Id = "p1", Name = "Acme", Address = "1 Main St" });
+            using (var form = new PayeesForm(storage))
+            {
+                form.Show();
+                Click(form, "New");
+                Field<TextBox>(form, "_nameBox").Text = "Zeta";
+                Click(form, "Save");
+                Assert.Equal("Zeta", Field<TextBox>(form, "_nameBox").Text);
+                Field<TextBox>(form, "_addressBox").Text = "2 Oak Ave";
+                Click(form, "Save");
+                form.Close();
+            }
+
+            Assert.Equal(new[] { "1 Main St", "2 Oak Ave" }, LoadStorage().Payees.OrderBy(p => p.Name).Select(p => p.Address));
         }
     }
 }

@@ -39,6 +39,10 @@ namespace CheckManagementPelviTor.Tests
                 Mouse(canvas, "OnMouseMove", MouseButtons.Left, (int)(20 + field.X + 5 - 100), (int)(20 + field.Y + 5 + 40));
                 Assert.Equal(storedX - 100, field.X);
                 Assert.Equal(storedX, stored.Fields[0].X);
+                // A press on empty space, off every field, drags nothing.
+                Mouse(canvas, "OnMouseDown", MouseButtons.Left, 5, 5);
+                Mouse(canvas, "OnMouseMove", MouseButtons.Left, 200, 300);
+                Assert.Equal(storedX - 100, field.X);
 
                 Click(form, "Save");
             }

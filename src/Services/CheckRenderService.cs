@@ -24,6 +24,7 @@ namespace CheckManagementPelviTor.Services
             if (plainPaper && template.DrawPlainPaperGuide)
             {
                 using (Pen pen = new Pen(Color.Silver, 1))
+                using (Font labelFont = new Font("Arial", 7))
                 {
                     // The guide is a 780 by 285 unit box placed at the stock slot's vertical
                     // offset.
@@ -31,8 +32,8 @@ namespace CheckManagementPelviTor.Services
                     graphics.DrawRectangle(pen, checkArea.X, checkArea.Y, checkArea.Width, checkArea.Height);
                     // These label offsets are in device units, not scaled, so they stay fixed
                     // whatever the bounds size.
-                    graphics.DrawString("MICR band", new Font("Arial", 7), Brushes.Gray, checkArea.Left + 10, checkArea.Top + 74);
-                    graphics.DrawString("Check title block", new Font("Arial", 7), Brushes.Gray, checkArea.Right - 80, checkArea.Top + 112);
+                    graphics.DrawString("MICR band", labelFont, Brushes.Gray, checkArea.Left + 10, checkArea.Top + 74);
+                    graphics.DrawString("Check title block", labelFont, Brushes.Gray, checkArea.Right - 80, checkArea.Top + 112);
                 }
             }
 
@@ -119,7 +120,7 @@ namespace CheckManagementPelviTor.Services
             switch ((kind ?? string.Empty).Trim())
             {
                 case CheckFieldContentKinds.Date:
-                    return check.IssueDate.ToString("MM/dd/yyyy");
+                    return check.IssueDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
                 case CheckFieldContentKinds.Payee:
                     return check.PayeeName;
                 case CheckFieldContentKinds.Amount:

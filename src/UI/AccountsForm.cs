@@ -130,6 +130,7 @@ public sealed class AccountsForm : Form
         _storage.SaveAccounts();
         _selectedAccountId = account.Id;
         RefreshGrid();
+        _grid.CurrentCell = _grid.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => ((CheckingAccount)r.DataBoundItem).Id == account.Id)?.Cells[nameof(CheckingAccount.AccountName)];
     }
 
     private void DeleteAccount()

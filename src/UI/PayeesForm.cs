@@ -126,9 +126,11 @@ public sealed class PayeesForm : Form
         }
         _storage.SavePayees();
         // Keeps the editor tied to the saved payee, so a second Save updates it instead of
-        // creating another.
+        // creating another: rebinding makes the first row current, so the saved payee's row is
+        // made current again.
         _selectedPayeeId = payee.Id;
         RefreshGrid();
+        _grid.CurrentCell = _grid.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => ((Payee)r.DataBoundItem).Id == payee.Id)?.Cells[nameof(Payee.Name)];
     }
 
     private void DeletePayee()

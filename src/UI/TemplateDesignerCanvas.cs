@@ -15,6 +15,7 @@ public sealed class TemplateDesignerCanvas : Control
     private Point _dragStart;
     private float _originalX;
     private float _originalY;
+    private bool _dragging;
 
     /// <summary>
     /// Gets the template.
@@ -96,8 +97,8 @@ public sealed class TemplateDesignerCanvas : Control
             var rect = new RectangleF(sheet.Left + field.X * scaleX, sheet.Top + field.Y * scaleY, field.Width * scaleX, field.Height * scaleY);
             // The selected field gets a red outline and fill so it stands out from the others.
             var pen = field == SelectedField ? Pens.Firebrick : Pens.SteelBlue;
-            e.Graphics.DrawRectangle(pen, rect.X, rect.Y, rect.Width, rect.Height);
             e.Graphics.FillRectangle(field == SelectedField ? Brushes.MistyRose : Brushes.AliceBlue, rect);
+            e.Graphics.DrawRectangle(pen, rect.X, rect.Y, rect.Width, rect.Height);
             e.Graphics.DrawString(field.Kind, Font, Brushes.Black, rect);
         }
     }
@@ -114,6 +115,8 @@ public sealed class TemplateDesignerCanvas : Control
             return;
         }
         var hit = HitTest(e.Location);
+        // A press on empty sheet space starts no drag, so the selected field stays where it is.
+        _dragging = hit is not null;
         if (hit is not null)
         {
             SelectedField = hit;
@@ -132,8 +135,8 @@ public sealed class TemplateDesignerCanvas : Control
     protected override void OnMouseMove(MouseEventArgs e)
     {
         base.OnMouseMove(e);
-        // Only a left-button drag moves a field, and it moves whichever field is selected.
-        if (e.Button != MouseButtons.Left || SelectedField is null || Template is null)
+        // Only a left-button drag that began on a field moves it.
+        if (e.Button != MouseButtons.Left || !_dragging || SelectedField is null || Template is null)
         {
             return;
         }
