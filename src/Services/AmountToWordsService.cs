@@ -69,10 +69,10 @@ namespace CheckManagementPelviTor.Services
         /// </summary>
         private static string ToWords(int number)
         {
-            var sb = new List<string>();
+            var words = new List<string>();
             if (number >= 100)
             {
-                sb.Add(Ones[number / 100] + " hundred");
+                words.Add(Ones[number / 100] + " hundred");
                 number %= 100;
             }
 
@@ -81,14 +81,14 @@ namespace CheckManagementPelviTor.Services
                 string ten = Tens[number / 10];
                 int rem = number % 10;
                 // Hyphenates compound tens, so 42 becomes "forty-two" and 40 stays "forty".
-                sb.Add(rem == 0 ? ten : ten + "-" + Ones[rem]);
+                words.Add(rem == 0 ? ten : ten + "-" + Ones[rem]);
             }
             else if (number > 0)
             {
-                sb.Add(Ones[number]);
+                words.Add(Ones[number]);
             }
 
-            return string.Join(" ", sb);
+            return string.Join(" ", words);
         }
     }
 }
