@@ -15,7 +15,7 @@ namespace CheckManagementPelviTor.UI
         private readonly LicensingService _licensingService;
         private readonly bool _startupMode;
         private readonly TextBox _txtLicenseKey;
-        private readonly TextBox _txtMachineId;
+        private readonly TextBox _txtComputerCode;
         private readonly TextBox _txtCustomerName;
         private readonly TextBox _txtCompany;
         private readonly TextBox _txtEmail;
@@ -50,12 +50,12 @@ namespace CheckManagementPelviTor.UI
             _lblDaysRemaining = AddReadOnlyRow(table, "Days Remaining:", 2);
             // Only the computer code is read-only. The customer fields stay editable because they
             // are sent with the activation request.
-            _txtMachineId = AddReadOnlyTextRow(table, "Computer Code:", 3, true);
+            _txtComputerCode = AddTextRow(table, "Computer Code:", 3, true);
             _txtLicenseKey = AddMultiLineRow(table, "License Key:", 4, 110);
-            _txtCustomerName = AddReadOnlyTextRow(table, "Customer:", 5, false);
-            _txtCompany = AddReadOnlyTextRow(table, "Company:", 6, false);
-            _txtEmail = AddReadOnlyTextRow(table, "Email:", 7, false);
-            _txtPurchaseDate = AddReadOnlyTextRow(table, "Purchase Date:", 8, false);
+            _txtCustomerName = AddTextRow(table, "Customer:", 5, false);
+            _txtCompany = AddTextRow(table, "Company:", 6, false);
+            _txtEmail = AddTextRow(table, "Email:", 7, false);
+            _txtPurchaseDate = AddTextRow(table, "Purchase Date:", 8, false);
 
             // RightToLeft puts the first added control on the right, so the order is Close or
             // Continue Trial at the far right, then Activate, then Copy.
@@ -75,7 +75,7 @@ namespace CheckManagementPelviTor.UI
             var copy = new Button { Text = "Copy Computer Code", Width = 150, Height = 30 };
             // Clipboard.SetText throws on an empty string, so the copy is skipped when no computer
             // code was loaded.
-            copy.Click += (_, _) => { if (_txtMachineId.TextLength > 0) Clipboard.SetText(_txtMachineId.Text); };
+            copy.Click += (_, _) => { if (_txtComputerCode.TextLength > 0) Clipboard.SetText(_txtComputerCode.Text); };
             buttons.Controls.Add(cancel);
             buttons.Controls.Add(activate);
             buttons.Controls.Add(copy);
@@ -123,7 +123,7 @@ namespace CheckManagementPelviTor.UI
             _lblStatus.Text = state.StatusMessage;
             _lblTrialStatus.Text = state.TrialStatus.StatusMessage;
             _lblDaysRemaining.Text = state.TrialStatus.IsExpired ? "Trial expired" : state.TrialStatus.RemainingTrialDays.ToString();
-            _txtMachineId.Text = state.MachineIdentity.ComputerCode;
+            _txtComputerCode.Text = state.MachineIdentity.ComputerCode;
             _txtLicenseKey.Text = state.InstalledLicenseKey ?? string.Empty;
             _txtCustomerName.Text = state.CustomerInfo.CustomerName ?? string.Empty;
             _txtCompany.Text = state.CustomerInfo.CompanyName ?? string.Empty;
@@ -141,13 +141,13 @@ namespace CheckManagementPelviTor.UI
         }
 
         /// <summary>
-        /// When clipboardOnly is true, the text box is read-only but can still be selected and
+        /// When readOnly is true, the text box can't be edited but can still be selected and
         /// copied.
         /// </summary>
-        private static TextBox AddReadOnlyTextRow(TableLayoutPanel table, string label, int row, bool clipboardOnly)
+        private static TextBox AddTextRow(TableLayoutPanel table, string label, int row, bool readOnly)
         {
             EnsureRow(table, row, 32);
-            var control = new TextBox { Dock = DockStyle.Fill, ReadOnly = clipboardOnly };
+            var control = new TextBox { Dock = DockStyle.Fill, ReadOnly = readOnly };
             table.Controls.Add(new Label { Text = label, AutoSize = true, Anchor = AnchorStyles.Left, Margin = new Padding(3, 8, 3, 3) }, 0, row);
             table.Controls.Add(control, 1, row);
             return control;
