@@ -58,9 +58,9 @@ public sealed class TemplateDesignerCanvas : Control
     public BorderStyle BorderStyle { get; set; }
 
     /// <summary>
-    /// Performs the loadTemplate operation.
+    /// Shows a template on the canvas for editing.
     /// </summary>
-    /// <param name="template">The template value.</param>
+    /// <param name="template">The template to edit, or null for none.</param>
     public void LoadTemplate(CheckTemplate? template)
     {
         Template = template;
@@ -71,7 +71,7 @@ public sealed class TemplateDesignerCanvas : Control
     }
 
     /// <summary>
-    /// Performs the onPaint operation.
+    /// Draws the sheet and the template's visible fields, the selected one highlighted.
     /// </summary>
     /// <param name="e">The event data for the event.</param>
     protected override void OnPaint(PaintEventArgs e)
@@ -104,7 +104,7 @@ public sealed class TemplateDesignerCanvas : Control
     }
 
     /// <summary>
-    /// Performs the onMouseDown operation.
+    /// Selects the field under the pointer and starts dragging it.
     /// </summary>
     /// <param name="e">The event data for the event.</param>
     protected override void OnMouseDown(MouseEventArgs e)
@@ -129,7 +129,7 @@ public sealed class TemplateDesignerCanvas : Control
     }
 
     /// <summary>
-    /// Performs the onMouseMove operation.
+    /// Moves the dragged field with the pointer.
     /// </summary>
     /// <param name="e">The event data for the event.</param>
     protected override void OnMouseMove(MouseEventArgs e)
