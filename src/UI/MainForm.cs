@@ -244,7 +244,7 @@ namespace CheckManagementPelviTor.UI
                             || x.CheckNumber.ToString().Contains(filter)
                             || (x.PayeeName ?? string.Empty).ToLowerInvariant().Contains(filter)
                             || (x.Memo ?? string.Empty).ToLowerInvariant().Contains(filter)
-                            || (x.AmountNumeric.ToString("N2") ?? string.Empty).Contains(filter)
+                            || x.AmountNumeric.ToString("N2").Contains(filter)
                             || (_storageService.FindAccount(x.CheckingAccountId)?.AccountName ?? string.Empty).ToLowerInvariant().Contains(filter))
                 .OrderByDescending(x => x.IssueDate)
                 .ThenByDescending(x => x.CheckNumber)
